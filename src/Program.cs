@@ -1,0 +1,60 @@
+using System;
+
+using System.IO;
+using System.Net;
+
+using System.Threading;
+using System.Threading.Tasks;
+
+using Telegram.Bot;
+using Telegram.Bot.Polling;
+using Telegram.Bot.Types;
+
+using Telegram.Bot.Types.Enums;
+using Telegram.Bot.Types.InputFiles;
+using Telegram.Bot.Types.ReplyMarkups;
+
+namespace MemeBotReborn
+{
+    class Program
+    {
+        static void Main(string[] args)
+        {
+            TelegramBotClient client = new TelegramBotClient("YOUR_BOT_TOKEN");
+
+            client.StartReceiving(Update, Error);
+
+            Console.WriteLine("Hello World!");
+            // Receiving runs in the background, so blocking here keeps the process alive until
+            // Enter.
+            Console.ReadLine();
+        }
+
+        static Task Error(ITelegramBotClient arg1, Exception arg2, CancellationToken arg3)
+        {
+            // Polling errors are discarded without logging.
+            return Task.CompletedTask;
+        }
+
+        static async Task Update(ITelegramBotClient arg1, Update arg2, CancellationToken arg3)
+        {
+            var message = arg2.Message;
+            // Only text messages get a reply; other updates are ignored.
+            if (message != null && message.Text != null)
+            {
+                WebClient wc = new WebClient();
+                // The image is downloaded again for every message and overwrites the same file in
+                // the working directory, so each reply sends whatever the web currently serves.
+                wc.DownloadFile("https://files.example/memes/0.jpg", "0.jpg");
+                using (FileStream fstream = File.OpenRead(Directory.GetCurrentDirectory() + @"\0.jpg"))
+                {
+                    // The stream stays open until the upload completes, then is released so the
+                    // next message can overwrite the file.
+                    await arg1.SendPhotoAsync(message.Chat.Id, new InputOnlineFile(fstream));
+                }
+                Console.WriteLine($"{message.Text} {message.Chat.Username}");
+                await arg1.SendTextMessageAsync(message.Chat.Id, "Пошел ты нахер, козел");
+            }
+        }
+    }
+}
