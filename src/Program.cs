@@ -11,7 +11,6 @@ using Telegram.Bot.Polling;
 using Telegram.Bot.Types;
 
 using Telegram.Bot.Types.Enums;
-using Telegram.Bot.Types.InputFiles;
 using Telegram.Bot.Types.ReplyMarkups;
 
 namespace MemeBotReborn
@@ -50,10 +49,10 @@ namespace MemeBotReborn
                 {
                     // The stream stays open until the upload completes, then is released so the
                     // next message can overwrite the file.
-                    await arg1.SendPhotoAsync(message.Chat.Id, new InputOnlineFile(fstream));
+                    await arg1.SendPhoto(message.Chat.Id, fstream);
                 }
                 Console.WriteLine($"{message.Text} {message.Chat.Username}");
-                await arg1.SendTextMessageAsync(message.Chat.Id, "Пошел ты нахер, козел");
+                await arg1.SendMessage(message.Chat.Id, "Пошел ты нахер, козел");
             }
         }
     }
