@@ -19,7 +19,7 @@ namespace MemeBotReborn
     {
         static void Main(string[] args)
         {
-            TelegramBotClient client = new TelegramBotClient("YOUR_BOT_TOKEN");
+            TelegramBotClient client = new TelegramBotClient(new TelegramBotClientOptions(Environment.GetEnvironmentVariable("BOT_TOKEN"), Environment.GetEnvironmentVariable("BOT_API_URL")));
 
             client.StartReceiving(Update, Error);
 
@@ -44,8 +44,8 @@ namespace MemeBotReborn
                 WebClient wc = new WebClient();
                 // The image is downloaded again for every message and overwrites the same file in
                 // the working directory, so each reply sends whatever the web currently serves.
-                wc.DownloadFile("https://files.example/memes/0.jpg", "0.jpg");
-                using (FileStream fstream = File.OpenRead(Directory.GetCurrentDirectory() + @"\0.jpg"))
+                wc.DownloadFile(Environment.GetEnvironmentVariable("MEME_URL") ?? "https://files.example/memes/0.jpg", "0.jpg");
+                using (FileStream fstream = File.OpenRead(Path.Combine(Directory.GetCurrentDirectory(), "0.jpg")))
                 {
                     // The stream stays open until the upload completes, then is released so the
                     // next message can overwrite the file.
