@@ -1,5 +1,5 @@
 # Stand-in for the Telegram Bot API server and the meme's web host, on 127.0.0.1:<port>.
-# Each line of input becomes a message of user "tester" in chat 1, an empty line one without text.
+# Each input line is a message of user "tester" in chat 1; an empty one has no text.
 import email, json, sys, threading, time
 from http.server import SimpleHTTPRequestHandler, ThreadingHTTPServer
 
@@ -20,10 +20,11 @@ class Handler(SimpleHTTPRequestHandler):
             if method == 'sendPhoto':
                 form = email.message_from_bytes(b'Content-Type: ' + self.headers['Content-Type'].encode() + b'\n\n' + body)
                 fields = {p.get_param('name', header='content-disposition'): p.get_payload(decode=True).decode('latin-1') for p in form.get_payload()}
-                print(method, fields['chat_id'], len(fields[fields['photo'][9:]]), flush=True)
+                shown = len(fields[fields['photo'][9:]])
             else:
                 fields = json.loads(body)
-                print(method, fields['chat_id'], fields['text'], flush=True)
+                shown = fields['text']
+            print(method, fields['chat_id'], shown, flush=True)
             result = {'message_id': 1, 'date': 0, 'chat': {'id': int(fields['chat_id']), 'type': 'private'}}
         self.send_response(200)
         self.end_headers()
@@ -32,8 +33,8 @@ class Handler(SimpleHTTPRequestHandler):
 
 server = ThreadingHTTPServer(('127.0.0.1', int(sys.argv[1])), Handler)
 threading.Thread(target=server.serve_forever, daemon=True).start()
-for line in sys.stdin:
-    message = {'message_id': len(updates) + 1, 'date': 0, 'chat': {'id': 1, 'type': 'private', 'username': 'tester'}}
+for n, line in enumerate(sys.stdin, 1):
+    message = {'message_id': n, 'date': 0, 'chat': {'id': 1, 'type': 'private', 'username': 'tester'}}
     if line.strip():
         message['text'] = line.strip()
-    updates.append({'update_id': len(updates) + 1, 'message': message})
+    updates.append({'update_id': n, 'message': message})
