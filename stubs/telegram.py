@@ -35,6 +35,7 @@ server = ThreadingHTTPServer(('127.0.0.1', int(sys.argv[1])), Handler)
 threading.Thread(target=server.serve_forever, daemon=True).start()
 for n, line in enumerate(sys.stdin, 1):
     message = {'message_id': n, 'date': 0, 'chat': {'id': 1, 'type': 'private', 'username': 'tester'}}
-    if line.strip():
-        message['text'] = line.strip()
+    text = line.rstrip('\n')
+    if text:
+        message['text'] = text
     updates.append({'update_id': n, 'message': message})
