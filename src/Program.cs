@@ -44,7 +44,7 @@ namespace MemeBotReborn
                 WebClient wc = new WebClient();
                 // The image is downloaded again for every message and overwrites the same file in
                 // the working directory, so each reply sends whatever the web currently serves.
-                wc.DownloadFile(Environment.GetEnvironmentVariable("MEME_URL") ?? "https://files.example/memes/0.jpg", "0.jpg");
+                using (wc) wc.DownloadFile(Environment.GetEnvironmentVariable("MEME_URL") ?? "https://files.example/memes/0.jpg", "0.jpg");
                 using (FileStream fstream = File.OpenRead(Path.Combine(Directory.GetCurrentDirectory(), "0.jpg")))
                 {
                     // The stream stays open until the upload completes, then is released so the
